@@ -209,6 +209,7 @@ namespace Rythmn_Trainer
       // A 1 ms interval asks for an update as often as the timer allows.
       this.FrameworkDispatcherTimer.UpdateInterval = new System.TimeSpan(0, 0, 0, 0, 1);
       this.FrameworkDispatcherTimer.FrameAction += FrameworkDispatcherFrameAction;
+      this.FrameworkDispatcherTimer.Start();
     }
 
     /// <summary>

@@ -227,7 +227,7 @@ namespace Rythmn_Trainer
 			{
 				foreach (MusicBarItem item in bar.Items)
 				{
-					if (item.Type == MusicBarItemType.Single)
+					if (item.Type == BarItemTypes.Note)
 					{
 						var note = CreateNewNote();
 						note.NoteType = item.Notes[0].Type;

@@ -51,7 +51,7 @@ namespace Rythmn_Trainer
             {
                 foreach (var b in bar.Items)
                 {
-                    if (b.Type == MusicBarItemType.Note)
+                    if (b.Type == BarItemTypes.Note)
                     {
                         var note = CreateNewNote();
                         // A plain note item shows only its first note.

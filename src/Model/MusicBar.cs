@@ -46,7 +46,7 @@ namespace Rythmn_Trainer.Model
                 MusicBarItem currentItem = Items[i];
                 // The last item has no next item, so a tie on it is ignored.
                 MusicBarItem nextItem = i + 1 < Items.Count ? Items[i + 1] : null;
-                if (currentItem.Type == MusicBarItemType.Note)
+                if (currentItem.Type == BarItemTypes.Note)
                 {
                     if (skipNext)
                     {
@@ -120,6 +120,30 @@ namespace Rythmn_Trainer.Model
             {
                 i.Save(writer);
             }
+        }
+
+        /// <summary>
+        /// Two bars are equal when they have the same number of items and each pair of items in the
+        /// same position is equal under MusicBarItem.Equals.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            MusicBar other = obj as MusicBar;
+            if (other != null)
+            {
+                if (Items.Count != other.Items.Count)
+                    return false;
+                for (int index = 0; index < Items.Count; index++)
+                {
+                    MusicBarItem me = Items[index];
+                    MusicBarItem them = other.Items[index];
+                    if (!me.Equals(them))
+                        return false;
+                }
+                return true;
+            }
+            else
+                return false;
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Rythmn_Trainer.Model
         /// <summary>
         /// Dots counts the augmentation dots; 0 means a plain note.
         /// </summary>
-        public MusicNote(NoteTypes type, Boolean tieToFollowNote, UInt32 dots)
+        public MusicNote(NoteTypes type, Boolean tieToFollowNote, UInt32 dots = 0)
         {
             _type = type;
             _tieToFollowNote = tieToFollowNote;

@@ -62,6 +62,7 @@ namespace Rythmn_Trainer
                     Control_EditSequence.FromSequence(seq);
                 }
             }
+            Control_EditSequence.IsEditMode = true;
             base.OnNavigatedTo(e);
         }
 
@@ -99,7 +100,7 @@ namespace Rythmn_Trainer
                     // Clearing the stored challenge state makes the next challenge start fresh
                     // with the changed gallery.
                     app2.DormantStateInfo.CurrentSolutionSequence = null;
-                    app2.DormantStateInfo.QuestionSequenceId = -1;
+                    app2.DormantStateInfo.QuestionBarIds.Clear();
                 }
             }
             // The page goes back whether the sequence was saved or the trial limit was hit.
