@@ -86,10 +86,10 @@ static class Program
       case "doubletap":
         element.RaiseDoubleTap();
         break;
-      case "click":
+      case "click" when element is ButtonBase:
         ((ButtonBase)element).OnClick();
         break;
-      case "slide":
+      case "slide" when element is Slider && command.Length > 2:
         ((Slider)element).Value = double.Parse(command[2], CultureInfo.InvariantCulture);
         break;
       case "back":
@@ -112,7 +112,7 @@ static class Program
         Thread.Sleep(TimeSpan.FromSeconds(double.Parse(command[1], CultureInfo.InvariantCulture)));
         break;
       default:
-        Console.WriteLine("unknown command " + command[0]);
+        Console.WriteLine("can't do: " + string.Join(" ", command));
         break;
     }
     return true;
