@@ -139,19 +139,15 @@ namespace System.Windows.Controls.Primitives
 
 namespace System.Windows.Shapes
 {
-  public class Shape : FrameworkElement
+  public class Rectangle : FrameworkElement
   {
   }
 
-  public class Rectangle : Shape
+  public class Ellipse : FrameworkElement
   {
   }
 
-  public class Ellipse : Shape
-  {
-  }
-
-  public class Path : Shape
+  public class Path : FrameworkElement
   {
   }
 }

@@ -8,7 +8,6 @@ namespace System.Windows
 {
   public enum Visibility { Visible, Collapsed }
   public enum VerticalAlignment { Top, Center, Bottom, Stretch }
-  public enum HorizontalAlignment { Left, Center, Right, Stretch }
 
   public struct Thickness
   {
@@ -43,7 +42,6 @@ namespace System.Windows
 
     public string Name { get; set; }
     public VerticalAlignment VerticalAlignment { get; set; }
-    public HorizontalAlignment HorizontalAlignment { get; set; }
     public double Width { get; set; }
     public double Height { get; set; }
     public Thickness Margin { get; set; }

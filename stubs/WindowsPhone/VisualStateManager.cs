@@ -41,8 +41,6 @@ namespace System.Windows
     private readonly List<VisualState> _states = new List<VisualState>();
     private readonly List<Action> _undo = new List<Action>();
 
-    public string Name { get; set; }
-
     public List<VisualState> States
     {
       get { return _states; }
