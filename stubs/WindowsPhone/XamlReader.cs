@@ -88,10 +88,9 @@ namespace System.Windows
         }
         else if (dot > 0)
         {
-          // A property element: Type.Property, holding elements or a text value.
+          // A property element: Type.Property, holding its value or the items of its collection.
           PropertyInfo property = target.GetType().GetProperty(name.Substring(dot + 1));
           if (property == null) continue;
-          if (!child.HasElements) SetProperty(target, property.Name, child.Value);
           foreach (XElement item in child.Elements())
           {
             AddOrSet(target, property, Create(item, component, scope));
