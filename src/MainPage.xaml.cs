@@ -75,6 +75,7 @@ namespace Rythmn_Trainer
           }
 
           state.QuestionBarIds = questionBarIds;
+          state.CurrentSolutionSequence = null;
           MusicSequence result = MusicSequence.Merge(sequences);
           this.Control_ViewSequence.FromSequence(result);
           this.Control_EditSequence.Clear();
@@ -93,7 +94,8 @@ namespace Rythmn_Trainer
     }
 
     /// <summary>
-    /// Returns null when no snippet fits; the same snippet may be chosen more than once.
+    /// Returns null when no snippet fits; one of no length never fits, as it would not shorten
+    /// the rest. The same snippet may be chosen more than once.
     /// </summary>
     private MusicSequence GetRandomSequence(double restLength, Random rnd, MusicSequenceGallery gallery)
     {
@@ -101,7 +103,7 @@ namespace Rythmn_Trainer
       List<MusicSequence> results = new List<MusicSequence>();
       foreach (var seq in gallery.Sequences)
       {
-        if (seq.GetLengthSum() <= restLength)
+        if (seq.GetLengthSum() > 0 && seq.GetLengthSum() <= restLength)
         {
           results.Add(seq);
         }

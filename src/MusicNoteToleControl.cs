@@ -139,11 +139,10 @@ namespace Rythmn_Trainer {
         }
 
         /// <summary>
-        /// The finalizer runs only after nothing references this control, and the assigned tools
-        /// hold it through their handlers, so these unsubscriptions cannot run while those tools
-        /// still reference it.
+        /// The assigned tools hold this control through their handlers, so the owner calls this when
+        /// it takes the tole away; otherwise a removed tole stays alive and keeps reacting to them.
         /// </summary>
-        ~MusicNoteToleControl()
+        public void UnassignTools()
         {
             if (_noteConfiguration != null)
             {
@@ -436,6 +435,11 @@ namespace Rythmn_Trainer {
         private void RemoveNote(UIElement control, bool changeSeletion = true)
         {
             int newSelectionIndex = Control_Notes.Children.IndexOf(control);
+            MusicNoteControl note = control as MusicNoteControl;
+            if (note != null)
+            {
+                DismisNote(note);
+            }
             Control_Notes.Children.Remove(control);
             // Removing the last note raises OnToleDeleted instead of choosing a new selection.
             if (Control_Notes.Children.Count == 0)

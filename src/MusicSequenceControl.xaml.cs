@@ -82,8 +82,7 @@ namespace Rythmn_Trainer
 				}
 				if (_isEditMode)
 				{
-					// Each select call deselects every other child, so after the loop the last
-					// child is the one left selected.
+					// The first child is selected, unless it already is.
 					SelectFirstNote();
 				}
 			}
@@ -191,8 +190,8 @@ namespace Rythmn_Trainer
 		}
 
 		/// <summary>
-		/// SelectNote and SelectTole both toggle, so an element that is already selected is
-		/// switched off here rather than kept.
+		/// SelectNote and SelectTole both toggle, so they are called only when the first element is
+		/// not selected yet.
 		/// </summary>
 		private void SelectFirstNote()
 		{
@@ -200,14 +199,15 @@ namespace Rythmn_Trainer
 			{
 				var note = element as MusicNoteControl;
 				var tole = element as MusicNoteToleControl;
-				if (note != null)
+				if (note != null && !note.Selected)
 				{
 					SelectNote(note);
 				}
-				if (tole != null)
+				if (tole != null && !tole.IsSelected)
 				{
 					SelectTole(tole);
 				}
+				break;
 			}
 		}
 
@@ -222,6 +222,10 @@ namespace Rythmn_Trainer
 			this.selectedTole = null;
 			this.selectedNote = null;
 			this.Id = sequence.Id;
+			foreach (var tole in Control_Notes.Children.OfType<MusicNoteToleControl>())
+			{
+				DismisTole(tole);
+			}
 			Control_Notes.Children.Clear();
 			foreach (MusicBar bar in sequence.Bars)
 			{
@@ -509,7 +513,7 @@ namespace Rythmn_Trainer
 			}
 			// A group that is open for editing is left alone. The Delete button is also handed to
 			// the group, so its own deletion is raised through OnToleDeleted instead.
-			if (this.selectedTole != null && !this.selectedTole.IsEditMode)
+			else if (this.selectedTole != null && !this.selectedTole.IsEditMode)
 			{
 				selectedTole.IsSelected = false;
 				RemoveNote(this.selectedTole);
@@ -686,6 +690,7 @@ namespace Rythmn_Trainer
 		private void DismisTole(MusicNoteToleControl control)
 		{
 			control.OnToleDeleted -= new EventHandler<EventArgs>(newTole_OnToleDeleted);
+			control.UnassignTools();
 			control.IsEditMode = false;
 			control.IsSelected = false;
 		}

@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -78,6 +79,25 @@ public class ControlTests
     Click("Control_Copy");
     Assert.Equal("[8 8 4] [8 8 4]", Answer());
     Assert.Equal(2.67, Math.Round(_editor.GenerateSequence().GetLengthSum(), 2));
+
+    Click("Control_Add_After");
+    Click("Note_1_4");
+    Click("Control_Delete");
+    Assert.Equal("[8 8 4] [8 8 4]", Answer());
+    WeakReference copy = DeleteSelected(1);
+    Assert.Equal("[8 8 4]", Answer());
+    GC.Collect();
+    GC.WaitForPendingFinalizers();
+    Assert.False(copy.IsAlive);
+  }
+
+  /// <summary>Deletes the selected element, the one at this index, and hands back a weak reference to it.</summary>
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  private WeakReference DeleteSelected(int index)
+  {
+    var element = new WeakReference(Elements[index]);
+    Click("Control_Delete");
+    return element;
   }
 
   [Fact]

@@ -42,12 +42,16 @@ public class JobTests
     Assert.All(nexts, n => Assert.Matches(Snippets, n));
     Assert.Contains(nexts, n => n != exercise);
     Assert.Equal(nexts.Last(), Phone.Challenge(phone.Run("show")).Exercise);
+
+    string withEmpty = new Phone().Run("click Control_LibraryButton", "click Control_AddButton", "click Control_ButtonSave", "back",
+      "click Control_SettingsButton", "slide Control_BeatsCombined 1.5", "back", "click Control_ChallengeButton", "show");
+    Assert.Equal(1.0, Phone.Beats(Phone.Pages(withEmpty).Last())[0]);
   }
 
   [Fact]
   public void ChallengeHidesWithFewerThanTwoSnippetsAndBackDiscardsTheExercise()
   {
-    string back = new Phone().Run("click Control_ChallengeButton", "tap Control_EditSequence/Control_Notes/0",
+    string back = new Phone().Run("click Control_ChallengeButton",
       "click " + Phone.Palette + "Note_1_4", "show", "back", "click Control_ChallengeButton", "show");
     string[] pages = Phone.Pages(back);
     Assert.Equal("4", Phone.Challenge(pages[0]).Answer);
@@ -107,6 +111,9 @@ public class JobTests
     Assert.Equal(new[] { "", "SelectedOverlay", "" }, pages.Take(3).Select(p => Regex.Match(p, "SelectedOverlay").Value));
     Assert.Equal("4 16 16 8 16 16 16 16", Phone.Notes(pages[3]));
     Assert.Equal("4 16 16 8 16 16 16 16", Phone.Notes(phone.Run("show")));
+
+    string returned = phone.Run("tap Control_Sequences/0", "click Control_AddButton", "back", "click Control_DeleteButton", "show");
+    Assert.Equal("4 16 16 8 16 16 16 16", Phone.Notes(returned));
   }
 
   [Fact]

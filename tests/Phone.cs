@@ -21,10 +21,14 @@ public class Phone
     using var host = Process.Start(start);
     host.StandardInput.Write(string.Join("\n", commands) + "\n");
     host.StandardInput.Close();
-    string output = host.StandardOutput.ReadToEnd();
-    host.WaitForExit();
+    Task<string> output = host.StandardOutput.ReadToEndAsync();
+    if (!host.WaitForExit(60000))
+    {
+      host.Kill(true);
+      Assert.Fail("The app still ran a minute later.");
+    }
     Assert.Equal(0, host.ExitCode);
-    return output;
+    return output.Result;
   }
 
   /// <summary>The page outputs of each show, in order.</summary>

@@ -56,6 +56,7 @@ namespace Rythmn_Trainer.Controller
                        
                     }
                     Thread.Sleep(plan[i]);
+                    effects[i].Dispose();
                 }
             });
         }

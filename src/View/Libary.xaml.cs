@@ -92,8 +92,10 @@ namespace Rythmn_Trainer
 
         void LoadSequences()
         {
-            // Clearing first keeps repeated visits from stacking duplicate previews.
+            // Clearing first keeps repeated visits from stacking duplicate previews; the new previews
+            // show no selection, so none is kept.
             Control_Sequences.Children.Clear();
+            _selectedSequence = Guid.Empty;
             using (var xfile = MusicSequenceGallery.Load())
             {
                 

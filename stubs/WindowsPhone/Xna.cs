@@ -66,7 +66,7 @@ namespace Microsoft.Xna.Framework.Audio
     }
   }
 
-  public class SoundEffectInstance
+  public class SoundEffectInstance : IDisposable
   {
     private static readonly DateTime HostStart = Process.GetCurrentProcess().StartTime;
 
@@ -77,6 +77,11 @@ namespace Microsoft.Xna.Framework.Audio
         throw new InvalidOperationException("FrameworkDispatcher.Update has not been called.");
       }
       Console.WriteLine("click " + (long)(DateTime.Now - HostStart).TotalMilliseconds);
+    }
+
+    /// <summary>No audio device is held here, so there is nothing to release.</summary>
+    public void Dispose()
+    {
     }
   }
 }
