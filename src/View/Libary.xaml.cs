@@ -1,7 +1,6 @@
 using Microsoft.Phone.Controls;
 using Rythmn_Trainer.Model;
 using System;
-using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -28,9 +27,9 @@ namespace Rythmn_Trainer
             if (_selectedSequence != Guid.Empty)
             {
                 // The gallery is opened only for this call and disposed at the end of the block.
-                using (var Decive = MusicSequenceGallery.Load())
+                using (var gallery = MusicSequenceGallery.Load())
                 {
-                    Decive.Remove(_selectedSequence);
+                    gallery.Remove(_selectedSequence);
                     // The preview is removed only after the stored gallery entry, so the list
                     // follows storage.
                     Remove(_selectedSequence);
@@ -96,13 +95,9 @@ namespace Rythmn_Trainer
             // show no selection, so none is kept.
             Control_Sequences.Children.Clear();
             _selectedSequence = Guid.Empty;
-            using (var xfile = MusicSequenceGallery.Load())
+            using (var gallery = MusicSequenceGallery.Load())
             {
-                
-                var w = new Stopwatch();
-                w.Start();
-
-                foreach (var item in xfile.Sequences)
+                foreach (var item in gallery.Sequences)
                 {
                     var preview = new MusicSequencePreviewControl();
                     preview.Id = item.Id;
@@ -111,8 +106,6 @@ namespace Rythmn_Trainer
                     Control_Sequences.Children.Add(preview);
                     preview.DoubleTap += control_DoubleTap;
                 }
-
-                w.Stop();
             }
         }
 
