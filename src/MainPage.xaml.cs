@@ -235,7 +235,6 @@ namespace Rythmn_Trainer
       notesTriplet2.Add(new MusicNote(NoteTypes.Note_1_8, false));
       notesTriplet2.Add(new MusicNote(NoteTypes.Note_1_8, false));
       bar.Items.Add(new MusicBarItem(notesTriplet2));
-      var sum = bar.GetLengthSum();
 
       seq.Bars.Add(bar);
       

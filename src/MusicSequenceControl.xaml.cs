@@ -298,8 +298,6 @@ namespace Rythmn_Trainer
 				return;
 			}
 			var match = sequence.Compare(_matchSequence);
-			var checkvalue = sequence.GetLengthSum();
-			var checkvalue2 = _matchSequence.GetLengthSum();
 			// Only the sign of Compare is used: below zero is orange (short), above zero is red
 			// (over), and zero is green.
 			if (match < 0)

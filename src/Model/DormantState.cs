@@ -197,7 +197,7 @@ namespace Rythmn_Trainer.Model
                   _isMetronomeEnabled = reader.ReadBoolean();
                   _playbackSpeed = reader.ReadInt32();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
                 reader.Close();

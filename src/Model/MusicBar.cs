@@ -25,8 +25,7 @@ namespace Rythmn_Trainer.Model
             var lengths = GetLengths();
             foreach (var item in lengths)
             {
-                double l = (double)item;
-                res += l;
+                res += item;
             }
             return res;
         }

@@ -73,8 +73,7 @@ namespace Rythmn_Trainer.Model
                 // into a single longer gap.
                 foreach (var d in lengths)
                 {
-                    double beatLength = (double)d;
-                    plan.Add(TimeSpan.FromMinutes(beatLength * beatLengthMin));
+                    plan.Add(TimeSpan.FromMinutes(d * beatLengthMin));
                 }
             }
             return plan;
@@ -87,8 +86,7 @@ namespace Rythmn_Trainer.Model
                 var lengths = m.GetLengths();
                 foreach (var item in lengths)
                 {
-                    double l = (double)item;
-                    res += l;
+                    res += item;
                 }
             }
             return res;

@@ -96,11 +96,10 @@ namespace Rythmn_Trainer
                     // id to edit an existing one.
                     gallery.Add(Control_EditSequence.GenerateSequence());
                     gallery.Save();
-                    App app2 = Application.Current as App;
                     // Clearing the stored challenge state makes the next challenge start fresh
                     // with the changed gallery.
-                    app2.DormantStateInfo.CurrentSolutionSequence = null;
-                    app2.DormantStateInfo.QuestionBarIds.Clear();
+                    app.DormantStateInfo.CurrentSolutionSequence = null;
+                    app.DormantStateInfo.QuestionBarIds.Clear();
                 }
             }
             // The page goes back whether the sequence was saved or the trial limit was hit.

@@ -108,7 +108,7 @@ namespace Rythmn_Trainer
             int extra = value % 25;
             value -= extra;
 
-            Control_BeatsCombined.Value = (float)value / 100.0f;
+            Control_BeatsCombined.Value = value / 100.0f;
             state.BeatsForChallenge = Control_BeatsCombined.Value;
             _isFillingSettings = false;
             state.Save();
