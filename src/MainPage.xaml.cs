@@ -31,7 +31,7 @@ namespace Rythmn_Trainer
       player = new SequencePlayer();
       this.Button_Play.Click += this.Button_Play_Click;
       this.Button_Next.Click += this.Button_Next_Click;
-      this.Button_Save.Click += this.Button_Save_Click;
+      this.Button_Clear.Click += this.Button_Clear_Click;
       this.Control_ViewSequence.OnListen += this.Control_ViewSequence_OnListen;
     }   
 
@@ -190,7 +190,7 @@ namespace Rythmn_Trainer
     /// <summary>
     /// Clears the current solution
     /// </summary>
-    private void Button_Save_Click(object sender, RoutedEventArgs e)
+    private void Button_Clear_Click(object sender, RoutedEventArgs e)
     {      
       this.Control_EditSequence.Clear();
     }

@@ -60,72 +60,70 @@ namespace Rythmn_Trainer
 			// Required to initialize variables
 			InitializeComponent();
 
-            // The handler names say Tap but they are attached to Click, so they run on a completed
-            // button press.
-            Note_1_1.Click += new RoutedEventHandler(Note_1_1_Tap);
-            Note_1_2.Click += new RoutedEventHandler(Note_1_2_Tap);
-            Note_1_4.Click += new RoutedEventHandler(Note_1_4_Tap);
-            Note_1_8.Click += new RoutedEventHandler(Note_1_8_Tap);
-            Note_1_16.Click += new RoutedEventHandler(Note_1_16_Tap);
-            Note_1_32.Click += new RoutedEventHandler(Note_1_32_Tap);
-            Tiole.Click += new RoutedEventHandler(Tiole_Tap);
-            One_Dot.Click += new RoutedEventHandler(One_Dot_Tap);
-            Two_Dots.Click += new RoutedEventHandler(Two_Dots_Tap);
-            Three_Dots.Click += new RoutedEventHandler(Three_Dots_Tap);
-            Tie.Click += new RoutedEventHandler(Tie_Tap);
+            Note_1_1.Click += new RoutedEventHandler(Note_1_1_Click);
+            Note_1_2.Click += new RoutedEventHandler(Note_1_2_Click);
+            Note_1_4.Click += new RoutedEventHandler(Note_1_4_Click);
+            Note_1_8.Click += new RoutedEventHandler(Note_1_8_Click);
+            Note_1_16.Click += new RoutedEventHandler(Note_1_16_Click);
+            Note_1_32.Click += new RoutedEventHandler(Note_1_32_Click);
+            Tiole.Click += new RoutedEventHandler(Tiole_Click);
+            One_Dot.Click += new RoutedEventHandler(One_Dot_Click);
+            Two_Dots.Click += new RoutedEventHandler(Two_Dots_Click);
+            Three_Dots.Click += new RoutedEventHandler(Three_Dots_Click);
+            Tie.Click += new RoutedEventHandler(Tie_Click);
 		}
 
-        void Tie_Tap(object sender, RoutedEventArgs e)
+        void Tie_Click(object sender, RoutedEventArgs e)
         {
             CallOnTieSelected();
         }
 
-        void Three_Dots_Tap(object sender, RoutedEventArgs e)
+        void Three_Dots_Click(object sender, RoutedEventArgs e)
         {
             CallOnDotsSelected(3);
         }
 
-        void Two_Dots_Tap(object sender, RoutedEventArgs e)
+        void Two_Dots_Click(object sender, RoutedEventArgs e)
         {
             CallOnDotsSelected(2);
         }
 
-        void One_Dot_Tap(object sender, RoutedEventArgs e)
+        void One_Dot_Click(object sender, RoutedEventArgs e)
         {
             CallOnDotsSelected(1);
         }
 
-        void Tiole_Tap(object sender, RoutedEventArgs e)
+        void Tiole_Click(object sender, RoutedEventArgs e)
         {
             CallOnToleSelected();
         }
 
-        void Note_1_1_Tap(object sender, RoutedEventArgs e)
+        void Note_1_1_Click(object sender, RoutedEventArgs e)
         {
             CallOnOnNoteTypeSelected(NoteTypes.Note_1_1);
         }
 
-        void Note_1_2_Tap(object sender, RoutedEventArgs e)
+        void Note_1_2_Click(object sender, RoutedEventArgs e)
         {
             CallOnOnNoteTypeSelected(NoteTypes.Note_1_2);
         }
 
-        void Note_1_4_Tap(object sender, RoutedEventArgs e)
+        void Note_1_4_Click(object sender, RoutedEventArgs e)
         {
             CallOnOnNoteTypeSelected(NoteTypes.Note_1_4);
         }
 
-        void Note_1_8_Tap(object sender, RoutedEventArgs e)
+        void Note_1_8_Click(object sender, RoutedEventArgs e)
         {
             CallOnOnNoteTypeSelected(NoteTypes.Note_1_8);
         }
 
-        void Note_1_16_Tap(object sender, RoutedEventArgs e)
+        void Note_1_16_Click(object sender, RoutedEventArgs e)
         {
             CallOnOnNoteTypeSelected(NoteTypes.Note_1_16);
         }
 
-        void Note_1_32_Tap(object sender, RoutedEventArgs e)
+        void Note_1_32_Click(object sender, RoutedEventArgs e)
         {
             CallOnOnNoteTypeSelected(NoteTypes.Note_1_32);
         }

@@ -33,9 +33,9 @@ namespace Rythmn_Trainer
         /// <summary>
         /// Types with no symbol element fall through and change nothing.
         /// </summary>
-        private void ChangeNoteTypeVisiblity(NoteTypes _noteType, Visibility visibility)
+        private void ChangeNoteTypeVisiblity(NoteTypes noteType, Visibility visibility)
         {
-            switch (_noteType)
+            switch (noteType)
             {
                 case NoteTypes.Note_1_1:
                     Control_Note_1_1.Visibility = visibility;

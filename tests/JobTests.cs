@@ -94,7 +94,7 @@ public class JobTests
     Assert.Single(Regex.Matches(pages[0], "Control_Listen"));
     Assert.Equal(new[] { "Match_Perfect", "Match_Over", "Match_Less" }, pages.Select(Phone.Match));
 
-    string[] restarted = Phone.Pages(phone.Run("show", "click Button_Save", "show"));
+    string[] restarted = Phone.Pages(phone.Run("show", "click Button_Clear", "show"));
     Assert.Equal(exercise.Substring(0, Math.Max(0, exercise.LastIndexOf(' '))), Phone.Challenge(restarted[0]).Answer);
     Assert.Equal("", Phone.Challenge(restarted[1]).Answer);
     Assert.Equal(0.0, Phone.Beats(restarted[1]).Last());
