@@ -94,7 +94,7 @@ namespace Rythmn_Trainer.Model
         }
 
         /// <summary>
-        /// Only the notes are compared; Type is not. No GetHashCode override is shown.
+        /// Only the notes are compared; Type is not.
         /// </summary>
         public override bool Equals(object obj)
         {

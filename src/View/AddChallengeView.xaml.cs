@@ -92,8 +92,7 @@ namespace Rythmn_Trainer
                 }
                 else
                 {
-                    // Saving always adds a new entry, including when the page was opened with an
-                    // id to edit an existing one.
+                    // A snippet opened with an id keeps that id, so Add replaces the stored one.
                     gallery.Add(Control_EditSequence.GenerateSequence());
                     gallery.Save();
                     // Clearing the stored challenge state makes the next challenge start fresh
